@@ -161,9 +161,9 @@ public class UiManager : MonoBehaviour {
     public void BonusCoin()
     {
         int bo = Size[currentSize].coin;
-        if (gameManager.mission==GameManager.Mission.Easy)
+        if (gameManager.mission==GameManager.Mission.Normal)
         {
-            // Easy halves the reward with integer division, so 25 becomes 12.
+            // Normal, the easier mode, halves the reward with integer division, so 25 becomes 12.
             bo = bo / 2;
         }
 
