@@ -69,12 +69,6 @@ public class GameManager : MonoBehaviour {
         CreatData();
         RandomPicture();
         line.StartLine(this);
-        if (mission == Mission.Hard)
-        {
-            // In hard mode the extra tile is the blank: it starts selected and is never drawn.
-            currenPicture = Pictures[Pictures.Length - 1];
-            currenPicture.gameObject.GetComponent<SpriteRenderer>().enabled = false;
-        }
     }
     public Mission ChangeMission()
     {
@@ -218,6 +212,12 @@ public class GameManager : MonoBehaviour {
         }
         MovePicture((int)sizeGame.x * ((int)sizeGame.y - 1), Pictures.Length - 1);
         UnselectPicture();
+        if (mission == Mission.Hard)
+        {
+            // In hard mode the extra tile is the blank: it starts selected and is never drawn.
+            currenPicture = Pictures[Pictures.Length - 1];
+            currenPicture.gameObject.GetComponent<SpriteRenderer>().enabled = false;
+        }
 
     }
     /// <summary>

@@ -210,6 +210,19 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void RestartInHardKeepsTheBlankSelected()
+    {
+        Start();
+        Play("mission", "map 0", "wait 2", "restart");
+        Assert.Contains("timer 00:00", scene.Show());
+        Picture blank = game.Pictures[12];
+        var (column, row) = scene.CellOf(blank);
+        int besideRow = row == 0 ? 1 : row - 1;
+        Play($"tap {column} {besideRow}");
+        Assert.Equal((column, besideRow), scene.CellOf(blank));
+    }
+
+    [Fact]
     public void TappingThePreviewGrowsItToTheGridWidthAndBack()
     {
         Start();
