@@ -259,7 +259,7 @@ public class Scene : IDisposable
         Texture2D texture = game.texture;
         var sizes = tiles.Where(t => t.spriteData.sprite != null).Select(t => $"{t.spriteData.sprite.rect.width:0} x {t.spriteData.sprite.rect.height:0}").Distinct();
         s.AppendLine($"Tile pictures: {string.Join(", ", sizes)} px of the {texture.width} x {texture.height} picture");
-        var lines = game.line.GetComponentsInChildren<LineRenderer>().Select(line => (a: line.GetPosition(0), b: line.GetPosition(1))).Where(l => l.a.x != l.b.x || l.a.y != l.b.y).ToList();
+        var lines = game.line.GetComponentsInChildren<LineRenderer>().Select(line => (a: line.GetPosition(0), b: line.GetPosition(1))).ToList();
         s.AppendLine(lines.Count == 0 ? "Grid lines: hidden" : $"Grid lines ({lines.Count}):");
         foreach (var (a, b) in lines)
         {
@@ -274,5 +274,10 @@ public class Scene : IDisposable
         s.AppendLine($"Preview: {width:0.00} wide, top right at ({preview.position.x:0.00}, {preview.position.y:0.00}){(Math.Abs(width - game.sizePosition.x) < 0.01f * game.sizePosition.x ? ", the grid's width" : "")}");
     }
 
-    public void Dispose() => UnityEngine.Object.DestroyImmediate(root);
+    // The game quits, and the Service it kept through scene loads goes with it.
+    public void Dispose()
+    {
+        UnityEngine.Object.DestroyImmediate(root);
+        Service.instance = null;
+    }
 }

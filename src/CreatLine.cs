@@ -24,9 +24,14 @@ public class CreatLine : MonoBehaviour
     {
         linePrefab.GetComponent<LineRenderer>().SetWidth(sizeLine * 2, sizeLine * 2);
         // One line per column edge and row edge (x+1 plus y+1), plus one for hard mode's extra
-        // row; 3x4 needs 10.
-        int countLine = (int)gameManager.sizeGame.x + (int)gameManager.sizeGame.y + 3;
-        // Surplus children are hidden rather than destroyed, so a smaller grid can reuse them.
+        // row; 3x4 needs 9, or 10 in hard mode.
+        int countLine = (int)gameManager.sizeGame.x + (int)gameManager.sizeGame.y + (gameManager.mission == GameManager.Mission.Hard ? 3 : 2);
+        // Surplus children are hidden rather than destroyed, so a smaller grid can reuse them; a
+        // hidden one is shown again for a larger grid.
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            transform.GetChild(i).gameObject.SetActive(true);
+        }
         if (transform.childCount < countLine)
         {
             for (int i = transform.childCount; i < countLine; i++)

@@ -195,6 +195,15 @@ public class GameManager : MonoBehaviour {
     {
         line.gameObject.SetActive(true);
         ipTouch.enabled = true;
+        // Starts from the solved board, where array index and slot agree as the swaps below
+        // assume, since a restart comes here in the middle of a game.
+        foreach (Picture pic in Pictures)
+        {
+            pic.currenIndex = pic.spriteData.indexBegin;
+            pic.transform.localPosition = pic.spriteData.positionTrue;
+        }
+        // A hard board can be solved only when the tiles are swapped an even number of times.
+        int swaps = 0;
         for (int i = 0; i < Pictures.Length - 1; i++)
         {
             int j = (int)Random.Range(i, Pictures.Length - 1);
@@ -207,10 +216,16 @@ public class GameManager : MonoBehaviour {
             else
             {
                 MovePicture(i, j);
+                swaps += i != j ? 1 : 0;
             }
 
         }
         MovePicture((int)sizeGame.x * ((int)sizeGame.y - 1), Pictures.Length - 1);
+        if (mission == Mission.Hard && swaps % 2 == 1)
+        {
+            // One more swap of two tiles makes an unsolvable board solvable.
+            MovePicture(0, 1);
+        }
         UnselectPicture();
         if (mission == Mission.Hard)
         {
@@ -422,12 +437,12 @@ public class GameManager : MonoBehaviour {
             {
                 // Slot difference gives the direction: ±1 is sideways, ±sizeGame.x is a row.
                 var value = currenPicture.currenIndex - pic.currenIndex;
-                if (value == 1)
+                if (value == 1 && currenPicture.currenIndex % sizeGame.x != 0)
                 {
                     MoveLeft();
                     return true;
                 }
-                else if (value == -1)
+                else if (value == -1 && currenPicture.currenIndex % sizeGame.x != (int)sizeGame.x - 1)
                 {
                     MoveRight();
                     return true;

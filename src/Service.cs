@@ -24,12 +24,23 @@ public class Service : MonoBehaviour {
 
     void Awake()
     {
+        #if UNITY_IOS
+        idLeadboard1 = idLeadboardIos1;
+        idLeadboard2 = idLeadboardIos2;
+        #else
         idLeadboard1 = idLeadboardAndroid1;
         idLeadboard2 = idLeadboardAndroid2;
+        #endif
 
         if (instance == null)
         {
             instance = this;
+        }
+        else
+        {
+            // The first Service lives on through scene loads, so a copy in a reloaded scene goes.
+            Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
 

@@ -33,6 +33,9 @@ namespace UnityEngine
             MonoBehaviour.all.RemoveAll(dead.Contains);
         }
 
+        // Destroyed at once here, not at the end of the frame.
+        public static void Destroy(Object obj) => DestroyImmediate(obj);
+
         // This stand-in holds one scene and never unloads it.
         public static void DontDestroyOnLoad(Object target)
         {

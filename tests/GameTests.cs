@@ -54,6 +54,16 @@ public class GameTests : IDisposable
         }
     }
 
+    // A slide puzzle can be solved only when the tiles' order and the blank's steps home are both
+    // even or both odd.
+    bool Solvable()
+    {
+        int[] slots = game.Pictures.Select(tile => tile.currenIndex).ToArray();
+        int inversions = slots.SelectMany((slot, i) => slots.Skip(i + 1).Where(other => other < slot)).Count();
+        var (column, row) = scene.CellOf(game.Pictures[^1]);
+        return (inversions + column + (int)game.sizeGame.y - row) % 2 == 0;
+    }
+
     [Fact]
     public void StartOpensTheMapScreenOnSavedProgress()
     {
@@ -180,9 +190,11 @@ public class GameTests : IDisposable
         Play("drag 1 0 0 0", "wait 2");
         Assert.Equal(screen, scene.Show());
 
-        Play("restart", "drag 0 0 1 0");
-        Assert.Equal((1, 0), scene.CellOf(game.Pictures.Single(tile => tile.currenIndex == 1)));
-        Assert.NotEqual((0, 0), scene.CellOf(game.Pictures[0]));
+        Play("restart");
+        Assert.Contains(game.Pictures, tile => tile.currenIndex != tile.spriteData.indexBegin);
+        Picture moved = TileAt(0, 0);
+        Play("drag 0 0 1 0");
+        Assert.Equal((1, 0), scene.CellOf(moved));
         Play("back", "leaderboard");
         Assert.Contains("coins 12", scene.Show());
         Assert.Contains("Leaderboard YOUR_LEADERBOARD_ID_NORMAL: ", log.ToString());
@@ -210,12 +222,20 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void RestartInHardKeepsTheBlankSelected()
+    public void RestartInHardKeepsTheBlankSelectedOnASolvableBoard()
     {
         Start();
-        Play("mission", "map 0", "wait 2", "restart");
-        Assert.Contains("timer 00:00", scene.Show());
+        Play("mission", "map 0");
         Picture blank = game.Pictures[12];
+        Assert.True(Solvable());
+        for (int i = 0; i < 10; i++)
+        {
+            Play("tap 1 3", "restart");
+            Assert.Equal((0, 3), scene.CellOf(blank));
+            Assert.True(Solvable());
+        }
+        Play("wait 2", "restart");
+        Assert.Contains("timer 00:00", scene.Show());
         var (column, row) = scene.CellOf(blank);
         int besideRow = row == 0 ? 1 : row - 1;
         Play($"tap {column} {besideRow}");
