@@ -236,10 +236,8 @@ public class GameTests : IDisposable
         }
         Play("wait 2", "restart");
         Assert.Contains("timer 00:00", scene.Show());
-        var (column, row) = scene.CellOf(blank);
-        int besideRow = row == 0 ? 1 : row - 1;
-        Play($"tap {column} {besideRow}");
-        Assert.Equal((column, besideRow), scene.CellOf(blank));
+        Play("tap 0 2");
+        Assert.Equal((0, 2), scene.CellOf(blank));
     }
 
     [Fact]
