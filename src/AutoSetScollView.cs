@@ -9,9 +9,6 @@ public class AutoSetScollView : MonoBehaviour
 {
     public ScrollView scrollView;
     public GameObject content;
-    public AutoSetScollView()
-    {
-    }
 
     private void OnEnable()
     {

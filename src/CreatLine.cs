@@ -10,9 +10,6 @@ public class CreatLine : MonoBehaviour
     [HideInInspector]
     private Vector3 posiBegin;
     public float sizeLine = 0.02f;
-    public CreatLine()
-    {
-    }
 
     public  void StartLine(GameManager gameM)
     {
