@@ -103,7 +103,7 @@ public class GameManager : MonoBehaviour {
         sizePosition = new Vector2(width - 2 * deltaHorizontal, (height - deltaTop - deltaBotton) * sizeGame.y / (sizeGame.y + 1));
         // Fits the picture's aspect inside the area: the limiting side is kept and the other is
         // scaled down.
-        if ((float)texture.height / (float)texture.width <= sizePosition.y / sizePosition.x)
+        if ((float)texture.height / texture.width <= sizePosition.y / sizePosition.x)
         {
             sizePosition.y = sizePosition.x * texture.height / texture.width;
         }
@@ -128,19 +128,19 @@ public class GameManager : MonoBehaviour {
             Pictures = new Picture[(int)sizeGame.x * (int)sizeGame.y + 1];
         }
 
-        var spriteRect = new Rect(0, 0, (float)texture.width, (float)texture.height);
+        var spriteRect = new Rect(0, 0, texture.width, texture.height);
         // Pixels per unit chosen so the full texture height spans sizePosition.y in world units.
-        float pixcelUnit = (float)texture.height / sizePosition.y;
+        float pixcelUnit = texture.height / sizePosition.y;
         spriteBegin = Sprite.Create(texture, spriteRect, new Vector2(0.5f, 0.5f), pixcelUnit);
 
         // minPicturePos is the small preview spot; maxPicturePos sits one cell lower for the
         // zoomed view.
         minPicturePos = new Vector3(sizePosition.x / 2, (deltaBotton - deltaTop) / 2 + sizePosition.y * ((sizeGame.y + 1) / sizeGame.y) / 2, spriteNormal.transform.position.z);
         maxPicturePos = new Vector3(sizePosition.x / 2, (deltaBotton - deltaTop) / 2 + sizePosition.y * ((sizeGame.y + 1) / sizeGame.y) / 2 - deltaSprite.y, spriteNormal.transform.position.z);
-        spriteNormal.sprite = Sprite.Create(texture, new Rect(0, 0, (float)texture.width, (float)texture.height), new Vector2(1, 1), pixcelUnit);
+        spriteNormal.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(1, 1), pixcelUnit);
         spriteNormal.transform.position = minPicturePos;
         Vector2 sizeNormalPixel;
-        if ((float)texture.height / (float)texture.width <= (deltaSprite.y - deltaSpriteNormal) / (deltaSprite.x * (sizeGame.x - 1) - deltaSpriteNormal))
+        if ((float)texture.height / texture.width <= (deltaSprite.y - deltaSpriteNormal) / (deltaSprite.x * (sizeGame.x - 1) - deltaSpriteNormal))
         {
             sizeNormalPixel = new Vector2(deltaSprite.x * (sizeGame.x - 1) - deltaSpriteNormal, sizePosition.x * texture.height / texture.width);
         }
@@ -206,7 +206,7 @@ public class GameManager : MonoBehaviour {
         int swaps = 0;
         for (int i = 0; i < Pictures.Length - 1; i++)
         {
-            int j = (int)Random.Range(i, Pictures.Length - 1);
+            int j = Random.Range(i, Pictures.Length - 1);
             // In hard mode the top-left slot is skipped here, since the blank is swapped into it
             // after the loop.
             if (mission == Mission.Hard && (i == sizeGame.x * (sizeGame.y - 1) || j == sizeGame.x * (sizeGame.y - 1)))
